@@ -400,7 +400,7 @@ public class FormSettings : System.Windows.Forms.Form
                     && Uri.TryCreate(urlToVisit, UriKind.Absolute, out link)
                     && (link.Scheme == Uri.UriSchemeHttp || link.Scheme == Uri.UriSchemeHttps))
                 {
-                    Process.Start(link.AbsoluteUri);
+                    global::Connect.Model.OpenBrowser(link.AbsoluteUri);
                 }
             }
         },

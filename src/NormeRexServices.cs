@@ -15,10 +15,15 @@ public class NormeRexServices
     /// A callback delegate that gets called on Test Client Service function success.
     /// </summary>
     public delegate void CompletedTestClientSuccess(bool canUse, string userMessage, string urlToVisit);
+    /// <summary>
+    /// A callback delegate that gets called with the result's address on Calculate function success.
+    /// </summary>
+    public delegate void CompletedCalculateSuccess(string resultAddress);
 
     CompletedSuccess completedSuccess;
     CompletedError completedError;
     CompletedTestClientSuccess completedTestClientSuccess;
+    CompletedCalculateSuccess completedCalculateSuccess;
 
     /// <summary>
     /// Validates the specified service address and tweaks it so that it is web service-ready.
@@ -130,7 +135,7 @@ public class NormeRexServices
         }
     }
 
-    public void GetAssayList(User user, CompletedSuccess completedSuccess, CompletedError completedError)
+    public void GetAssayList(NormeRex.XMLConfig.User user, CompletedSuccess completedSuccess, CompletedError completedError)
     {
         GetAssayList(user.ServiceAddress, user.GUID.ToString(), user.Name,
             user.Password, completedSuccess, completedError);
@@ -181,6 +186,7 @@ public class NormeRexServices
             {
                 string error = e.Result.Remove(0, 6).Trim();
                 completedError.Invoke(error);
+                return;
             }
             else if (e.Result.Contains("assaylist:"))
             {
@@ -191,6 +197,36 @@ public class NormeRexServices
             {
                 completedSuccess.Invoke();
             }
+        }
+    }
+
+    /// <summary>
+    /// Sends the data to be calculated with the assay. Calls one of the callbacks afterwards.
+    /// </summary>
+    public void Calculate(NormeRex.XMLConfig.User user, int assayID, string data,
+        CompletedCalculateSuccess completedCalculateSuccess, CompletedError completedError)
+    {
+        this.completedCalculateSuccess = completedCalculateSuccess;
+        this.completedError = completedError;
+        NormeRexWebService service = BuildNormeRexWebService(user.ServiceAddress);
+        if (service == null) return;
+        service.CalculateCompleted += new CalculateCompletedEventHandler(request_CalculateCompleted);
+        service.CalculateAsync(user.GUID.ToString(), user.Name, user.Password, assayID, data);
+    }
+
+    void request_CalculateCompleted(object sender, CalculateCompletedEventArgs e)
+    {
+        if (e.Error != null)
+        {
+            completedError.Invoke(e.Error.Message);
+        }
+        else if (e.Result.Contains("error:"))
+        {
+            completedError.Invoke(e.Result.Remove(0, 6).Trim());
+        }
+        else
+        {
+            completedCalculateSuccess.Invoke(e.Result);
         }
     }
 }
