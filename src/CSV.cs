@@ -16,7 +16,7 @@ class CSV
         bool incrementID = true;
 
         //Setting the Regular Expression
-        Regex InnerRegExpression = new Regex("([a-zA-Z0-9\\s])*([a-zA-Z0-9\\s])");
+        Regex InnerRegExpression = new Regex("([^,\\r\\n])*([^,\\r\\n])");
         MatchCollection Match = InnerRegExpression.Matches(csv);
         //Looping the match collection till the end of the records
         foreach (Match M in Match)

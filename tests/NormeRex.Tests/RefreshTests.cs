@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -16,6 +17,17 @@ public class RefreshTests : AddInTest
         Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(0, 3).Select(i => AddIn.GetItemID(Control, i)));
         Assert.Equal(3, ((ComboBox)Excel.Controls.Find("Assaysdd", true)[0]).Items.Count);
         Assert.True(Excel.Controls.Find("Calculatebtn", true)[0].Enabled);
+    }
+
+    [Fact]
+    public void RefreshKeepsThePunctuationOfAnAssayName()
+    {
+        string data = Path.Combine(Directory.CreateDirectory(AppData).FullName, "data.csv");
+        File.WriteAllText(data, "version,1.0.0.0\naccount,6f9619ff-8b86-d011-b42d-00c04fc964ff,demo,demo123\nassay,5,HbA1c (%)\n");
+        SaveUser("demo123", "http://127.0.0.1:" + StartServer(data));
+        AddIn.Refresh_Click(Control);
+        RunUntil(() => AddIn.GetItemCount(Control) == 1);
+        Assert.Equal("HbA1c (%)", AddIn.GetItemLabel(Control, 0));
     }
 
     [Fact]
