@@ -395,6 +395,7 @@ public class FormSettings : System.Windows.Forms.Form
             {
                 Statuspct.Image = Resources.Exclamation;
                 ConnStatuslbl.Text = userMessage;
+                TestConnbtn.Enabled = true;
                 Uri link;
                 if (!string.IsNullOrEmpty(urlToVisit)
                     && Uri.TryCreate(urlToVisit, UriKind.Absolute, out link)
