@@ -24,9 +24,10 @@ class Downloader
 
         String SaveLocation = GetResultFilePath(FileExtension);
 
-        WebClient MyWebClient = new WebClient();
-
-        MyWebClient.DownloadFile(url, SaveLocation);
+        using (WebClient MyWebClient = new WebClient())
+        {
+            MyWebClient.DownloadFile(url, SaveLocation);
+        }
 
         return SaveLocation;
     }
