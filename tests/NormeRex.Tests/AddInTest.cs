@@ -64,6 +64,16 @@ public abstract class AddInTest
         return script + ".opened";
     }
 
+    /// <summary>
+    /// Writes the text to a file of that name in the test's own folder.
+    /// </summary>
+    protected string WriteFile(string name, string text)
+    {
+        string path = Path.Combine(Directory.CreateDirectory(AppData).FullName, name);
+        File.WriteAllText(path, text);
+        return path;
+    }
+
     protected void SaveUser(string password, string serviceAddress)
     {
         var user = Connect.Model.UserData.User;

@@ -10,9 +10,7 @@ public class CalculateTests : AddInTest
 
     void StartWithSheet(string password)
     {
-        string sheet = Path.Combine(Directory.CreateDirectory(AppData).FullName, "Sheet.csv");
-        File.WriteAllText(sheet, "Sample,A,B\nS1,1,10\nS2,2,x\nS3,6,20\n");
-        StartExcel(sheet);
+        StartExcel(WriteFile("Sheet.csv", "Sample,A,B\nS1,1,10\nS2,2,x\nS3,6,20\n"));
         SaveUser(password, ServiceAddress);
         Connect.Model.PopulateAssaysList("1,Glucose,2,Total Cholesterol");
         AddIn.DropDownOnAction(Control, "2", 1);

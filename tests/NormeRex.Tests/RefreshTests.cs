@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -22,8 +21,7 @@ public class RefreshTests : AddInTest
     [Fact]
     public void RefreshKeepsThePunctuationOfAnAssayName()
     {
-        string data = Path.Combine(Directory.CreateDirectory(AppData).FullName, "data.csv");
-        File.WriteAllText(data, "version,1.0.0.0\naccount,6f9619ff-8b86-d011-b42d-00c04fc964ff,demo,demo123\nassay,5,HbA1c (%)\n");
+        string data = WriteFile("data.csv", "version,1.0.0.0\naccount,6f9619ff-8b86-d011-b42d-00c04fc964ff,demo,demo123\nassay,5,HbA1c (%)\n");
         SaveUser("demo123", "http://127.0.0.1:" + StartServer(data));
         AddIn.Refresh_Click(Control);
         RunUntil(() => AddIn.GetItemCount(Control) == 1);

@@ -64,8 +64,7 @@ public class SettingsTests : AddInTest
     [Fact]
     public void ARefusedVersionShowsTheServersMessageAndOpensItsAddress()
     {
-        string data = Path.Combine(Directory.CreateDirectory(AppData).FullName, "data.csv");
-        File.WriteAllText(data, "version,99.0.0.0\n");
+        string data = WriteFile("data.csv", "version,99.0.0.0\n");
         string address = "http://127.0.0.1:" + StartServer(data);
         string opened = FakeBrowser();
         using (FormSettings form = ShowForm(address, "demo123"))
