@@ -17,9 +17,9 @@ class CSV
 
         //Setting the Regular Expression
         Regex InnerRegExpression = new Regex("([^,\\r\\n])*([^,\\r\\n])");
-        MatchCollection Match = InnerRegExpression.Matches(csv);
+        MatchCollection Matches = InnerRegExpression.Matches(csv);
         //Looping the match collection till the end of the records
-        foreach (Match M in Match)
+        foreach (Match M in Matches)
         {
             //Assign the CSVTrimmedString variable with the inner value within the regular expression.
             string CSVTrimmedString = M.Value;
