@@ -37,7 +37,6 @@ public class NormeRexServices
         serviceAddress = serviceAddress.ToLower();
         serviceAddress = serviceAddress.TrimEnd('/');
         if (!serviceAddress.StartsWith("http://")
-            && !serviceAddress.StartsWith("https://")
             && !serviceAddress.StartsWith("https://"))
         {
             serviceAddress = "https://" + serviceAddress;
