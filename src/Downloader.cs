@@ -54,7 +54,7 @@ class Downloader
 
     private static string CreateFilePath(string @extension, string basefilepath, int i, string filepath)
     {
-        filepath = string.Format("{0} ({1}){2}", basefilepath, i.ToString(), @extension);
+        filepath = string.Format("{0} ({1}){2}", basefilepath, i, @extension);
         return filepath;
     }
 }

@@ -374,7 +374,7 @@ public class FormSettings : System.Windows.Forms.Form
             if (canUse)
             {
                 services.GetAssayList(ServiceAddress,
-                    ID.ToString(), UserName, Password, delegate()
+                    ID, UserName, Password, delegate()
                     {
                         ConnStatuslbl.Text = "Connection successful!";
                         if (!string.IsNullOrEmpty(userMessage))
